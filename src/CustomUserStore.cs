@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 
 namespace Sellerix.Authorization.Web.DAL.Models.Core
 {
-    public class CustomUserStore<TUser> : UserStore<TUser> where TUser : IdentityUser, new()
+    public class CustomUserStore<TUser> : UserStore<TUser, Role, DbContext, string, IdentityUserClaim<string>, UserRole, UserLogin, IdentityUserToken<string>, IdentityRoleClaim<string>> where TUser : IdentityUser, new()
     {
         public CustomUserStore(DbContext context) : base(context)
         {
