@@ -48,8 +48,7 @@ public class ApplicationUser : IdentityUser
     {
         FirstName = firstName;
         LastName = lastName;
-        var lowerInvariant = email.ToLowerInvariant();
-        SetEmail(lowerInvariant);
+        SetEmail(email.ToLowerInvariant());
     }
 
     public ApplicationUser(string firstName, string lastName, string email, DateTime? birthday) : this(firstName, lastName, email)
