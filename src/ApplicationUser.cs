@@ -74,11 +74,11 @@ public class ApplicationUser : IdentityUser
         string email,
         bool? emailConfirmed)
     {
-        var lowerInvariant = email.ToLowerInvariant();
+        var lowerCaseEmail = email.ToLowerInvariant();
         // Confirmation is reset only when the address really differs.
-        if (Email != lowerInvariant)
+        if (Email != lowerCaseEmail)
         {
-            SetEmail(lowerInvariant);
+            SetEmail(lowerCaseEmail);
             EmailChanged = true;
         }
         
@@ -95,10 +95,10 @@ public class ApplicationUser : IdentityUser
     /// <summary>
     /// Reset to unconfirmed because the new address has not been verified.
     /// </summary>
-    private void SetEmail(string lowerInvariant)
+    private void SetEmail(string lowerCaseEmail)
     {
-        UserName = lowerInvariant;
-        Email = lowerInvariant;
+        UserName = lowerCaseEmail;
+        Email = lowerCaseEmail;
         EmailConfirmed = false;
     }
 }

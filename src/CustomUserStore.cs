@@ -30,10 +30,10 @@ namespace Sellerix.Authorization.Web.DAL.Models.Core
             return Task.FromResult(0);
         }
 
-        private static void SetEmail(TUser user, string lowerInvariant)
+        private static void SetEmail(TUser user, string lowerCaseEmail)
         {
-            user.UserName = lowerInvariant;
-            user.Email = lowerInvariant;
+            user.UserName = lowerCaseEmail;
+            user.Email = lowerCaseEmail;
             // Any set clears confirmation, even when the new address equals the old one.
             user.EmailConfirmed = false;
         }
